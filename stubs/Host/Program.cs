@@ -47,9 +47,13 @@ namespace Host
                 {
                     item.IsSelected = true;
                 }
+                else if (words[0] == "expand" || words[0] == "collapse")
+                {
+                    item.IsExpanded = words[0] == "expand";
+                }
                 else
                 {
-                    item.IsExpanded = words[0] == "expand" || (words[0] == "collapse" ? false : throw new InvalidOperationException(line));
+                    throw new InvalidOperationException("Unknown line " + line);
                 }
             });
             Deployment.Current.Dispatcher.RunUntilIdle();

@@ -45,18 +45,15 @@ namespace System.Windows
         {
             Type type = instance?.GetType() ?? TypeOf(element.Name.Namespace, element.Name.LocalName);
             instance = instance ?? Activator.CreateInstance(type);
-            foreach (XAttribute attribute in element.Attributes().Where(a => !a.IsNamespaceDeclaration))
+            if (element.Attribute(X + "Name") is XAttribute xName)
+            {
+                ((FrameworkElement)this.root).names[xName.Value] = instance;
+            }
+            foreach (XAttribute attribute in element.Attributes().Where(a => !a.IsNamespaceDeclaration && a.Name.Namespace != X))
             {
                 string name = attribute.Name.LocalName;
                 object value = this.ValueOf(attribute.Value);
-                if (attribute.Name == X + "Name")
-                {
-                    ((FrameworkElement)this.root).names[attribute.Value] = instance;
-                }
-                else if (attribute.Name.Namespace == X)
-                {
-                }
-                else if (name.Contains('.'))
+                if (name.Contains('.'))
                 {
                     string[] parts = name.Split('.');
                     TypeOf(attribute.Name.Namespace, parts[0]).GetMethod("Set" + parts[1]).Invoke(null, new[] { instance, value });
