@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
-using System.Collections.ObjectModel;
 using Telerik.Windows.Controls;
 using System.Diagnostics;
 
